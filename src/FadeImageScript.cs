@@ -1,0 +1,83 @@
+using UnityEngine;
+
+public class FadeImageScript : MonoBehaviour {
+    public GameObject _fadeHome;
+    public GameObject _fadeNext;
+
+    public bool _fadeInFlag;
+    private float _time;
+    [Range(1.0f, 2.0f)]
+    public float _fadeSpeed;
+
+    // Use this for initialization
+    void Start ()
+    {
+        StartFadeIn();
+        _time = 0;
+    }
+
+    // Update is called once per frame
+    void Update ()
+    {
+        // Fades in, holds, then fades out; the Update on the frame the fade-in finishes schedules
+        // StartFadeOut.
+        _time += Time.deltaTime * _fadeSpeed;
+        if (_fadeInFlag)
+        {
+            Color color = GetComponent<UnityEngine.UI.Image>().color;
+            color = new Color(1.0f, 1.0f, 1.0f, Mathf.Lerp(0.0f, 1.0f, _time));
+            GetComponent<UnityEngine.UI.Image>().color = color;
+        }
+        else
+        {
+            Color color = GetComponent<UnityEngine.UI.Image>().color;
+            color = new Color(1.0f, 1.0f, 1.0f, Mathf.Lerp(1.0f, 0.0f, _time));
+            GetComponent<UnityEngine.UI.Image>().color = color;
+        }
+
+        if (_time >= 1f)
+        {
+            if (_fadeInFlag)
+            {
+                // Called on every frame until StartFadeOut resets _time, so several invokes may
+                // queue.
+                Invoke("StartFadeOut", 1f);
+            }
+            else
+            {
+                imageActiveFalse();
+                // The Home and Next buttons appear only after the image fades out.
+                _fadeHome.SetActive(true);
+                _fadeNext.SetActive(true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// フェードイン開始
+    /// </summary>
+    public void StartFadeIn()
+    {
+        _fadeInFlag = true;
+        _time = 0;
+    }
+
+    /// <summary>
+    /// フェードアウト開始
+    /// </summary>
+    public void StartFadeOut()
+    {
+        _fadeInFlag = false;
+        _time = 0;
+    }
+
+    private void imageActiveFalse()
+    {
+        this.gameObject.SetActive(false);
+    }
+
+    public void imageActiveTrue()
+    {
+        this.gameObject.SetActive(true);
+    }
+}

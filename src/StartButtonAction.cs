@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class StartButtonAction : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+        GetComponent<FadeScript>().startFlash();
+        // Waits 3 seconds so the flash plays before the panel is shown.
+        Invoke("pnaelActive", 3);
+    }
+    void pnaelActive()
+    {
+        GetComponent<FadeScript>().panelActiveTrue();
+    }
+}
