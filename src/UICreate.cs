@@ -9,10 +9,9 @@ public class UICreate : MonoBehaviour
     public GameObject _eventSystemPre;
     public void CreateUI()
     {
-        // An all-zero Quaternion is not a unit rotation; each call makes a new canvas and event
-        // system.
-        _canvas = Instantiate(_canvasPre, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 0f)) as GameObject;
-        _eventSystem = Instantiate(_eventSystemPre, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 0f)) as GameObject;
+        // Both are placed unrotated; each call makes a new canvas and event system.
+        _canvas = Instantiate(_canvasPre, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+        _eventSystem = Instantiate(_eventSystemPre, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
     }
 
 }
