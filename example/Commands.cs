@@ -368,6 +368,10 @@ public class Commands
                 continue;
             }
             StringBuilder line = new StringBuilder("ui " + go.name);
+            if (go.transform.position != Vector3.zero)
+            {
+                line.Append(" at=" + go.transform.position);
+            }
             if (image != null)
             {
                 line.Append(" sprite=" + (image.sprite != null ? image.sprite.name : "none") + " alpha=" + Alpha(image.color.a));
@@ -404,7 +408,8 @@ public class Commands
             go.GetComponent<MeshRenderer>().GetPropertyBlock(block);
             GameObject target = info._conectionBlockInfomation.target;
             string link = info._isConection ? info._conectionBlockInfomation.moveType + ">" + (target != null ? target.name : "null") : "-";
-            _out.WriteLine("block " + go.name + " position=" + go.transform.position + " colour=" + ColourName(block.GetColor("_Color")) + " link=" + link);
+            _out.WriteLine("block " + go.name + " position=" + go.transform.position + " rotation=" + go.transform.eulerAngles
+                + " colour=" + ColourName(block.GetColor("_Color")) + " link=" + link);
         }
         Camera cam = First<Camera>();
         if (cam != null)

@@ -335,7 +335,11 @@ namespace UnityEngine
         public static IReadOnlyDictionary<string, int> PlayerPrefsValues { get { return PlayerPrefs.Values; } }
 
         public static void RegisterScene(string name, Action build) { Runtime.Scenes[name] = build; }
-        public static void LoadScene(string name) { Runtime.Load(name); }
+        public static void LoadScene(string name)
+        {
+            Runtime.PendingScene = null;
+            Runtime.Load(name);
+        }
 
         public static void RunFrames(int count)
         {
