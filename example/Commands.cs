@@ -408,6 +408,8 @@ public class Commands
             go.GetComponent<MeshRenderer>().GetPropertyBlock(block);
             GameObject target = info._conectionBlockInfomation.target;
             string link = info._isConection ? info._conectionBlockInfomation.moveType + ">" + (target != null ? target.name : "null") : "-";
+            Color emission = block.GetColor("_EmissionColor");
+            link += emission.r > 0f ? " emission=" + emission.r.ToString("0.0", Inv) : "";
             _out.WriteLine("block " + go.name + " position=" + go.transform.position + " rotation=" + go.transform.eulerAngles
                 + " colour=" + ColourName(block.GetColor("_Color")) + " link=" + link);
         }
