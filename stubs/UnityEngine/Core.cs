@@ -180,7 +180,7 @@ namespace UnityEngine
         internal int _lastFrame;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -188,9 +188,6 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
-        public int childCount { get { return _children.Count; } }
-        public Transform GetChild(int index) { return _children[index]; }
-        public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
         // Keeps the world pose, as Unity's SetParent does by default.
         public void SetParent(Transform newParent)
@@ -234,10 +231,8 @@ namespace UnityEngine
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public Vector3 TransformPoint(Vector3 point) { return position + rotation * point; }
 
         public Transform FindChild(string name) { return _children.FirstOrDefault(c => c.name == name); }
-        public Transform Find(string name) { return FindChild(name); }
     }
 
     public static class Time

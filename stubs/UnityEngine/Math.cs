@@ -13,10 +13,6 @@ namespace UnityEngine
             this.x = x; this.y = y; this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0f)
-        {
-        }
-
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
@@ -24,7 +20,6 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -54,11 +49,6 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
 
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
@@ -107,7 +97,7 @@ namespace UnityEngine
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        public static Quaternion AngleAxis(float degrees, Vector3 axis)
+        static Quaternion AngleAxis(float degrees, Vector3 axis)
         {
             Vector3 a = axis.normalized;
             float h = degrees * Mathf.Deg2Rad * 0.5f, s = MathF.Sin(h);
@@ -227,8 +217,6 @@ namespace UnityEngine
 
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color red => new Color(1f, 0f, 0f, 1f);
 
         public static bool operator ==(Color p, Color q) => p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
         public static bool operator !=(Color p, Color q) => !(p == q);
@@ -242,20 +230,13 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Deg2Rad = MathF.PI / 180f;
-        public const float Rad2Deg = 180f / MathF.PI;
 
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
-        public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
-        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
@@ -268,10 +249,6 @@ namespace UnityEngine
             }
             return current + Math.Sign(target - current) * maxDelta;
         }
-
-        // Equal within a relative tolerance of 1e-6, or a few float epsilons near zero.
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
     }
 
     public static class Random
@@ -285,7 +262,5 @@ namespace UnityEngine
 
         // Upper bound excluded.
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 }

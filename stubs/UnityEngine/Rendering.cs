@@ -38,14 +38,12 @@ namespace UnityEngine
     {
         internal readonly Dictionary<int, Color> _colors = new Dictionary<int, Color>();
         public void SetColor(int nameID, Color value) { _colors[nameID] = value; }
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public Color GetColor(int nameID) { return _colors.TryGetValue(nameID, out Color value) ? value : new Color(0f, 0f, 0f, 0f); }
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
         readonly MaterialPropertyBlock _block = new MaterialPropertyBlock();
 
