@@ -255,6 +255,7 @@ public class Commands
                 }
             }
             object result;
+            HashSet<GameObject> before = new HashSet<GameObject>(EngineHost.Objects);
             try
             {
                 result = m.Invoke(target, values);
@@ -267,6 +268,11 @@ public class Commands
             if (m.ReturnType != typeof(void))
             {
                 _out.WriteLine("=> " + Format(result));
+            }
+            // What the call made.
+            foreach (GameObject go in EngineHost.Objects.Where(o => !before.Contains(o)))
+            {
+                _out.WriteLine("new " + go.name + " position=" + go.transform.position + " rotation=" + go.transform.rotation);
             }
             return;
         }
