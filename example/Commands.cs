@@ -141,17 +141,15 @@ public class Commands
 
     // ---- input ----
 
+    // The first component of that type in the scene, or null.
+    private static Component First(Type type)
+    {
+        return EngineHost.Objects.Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+    }
+
     private static T First<T>() where T : Component
     {
-        foreach (GameObject go in EngineHost.Objects)
-        {
-            T c = go != null ? go.GetComponent<T>() : null;
-            if (c != null)
-            {
-                return c;
-            }
-        }
-        return null;
+        return (T)First(typeof(T));
     }
 
     private void Click(string name)
@@ -188,12 +186,9 @@ public class Commands
     }
 
     // Printed and counted as the host does with a script's exception.
-    private void ScriptError(Exception e)
+    private static void ScriptError(Exception e)
     {
-        Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-        string at = inner.StackTrace == null ? "" : " " + inner.StackTrace.Split('\n')[0].Trim();
-        _out.WriteLine("[exception] " + inner.GetType().Name + ": " + inner.Message + at);
-        EngineHost.Errors++;
+        EngineHost.ReportException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
     }
 
     private static Vector3 ScreenCentre
@@ -247,7 +242,7 @@ public class Commands
             object target = null;
             if (!m.IsStatic)
             {
-                target = EngineHost.Objects.Where(go => go != null).SelectMany(go => go.GetComponents<Component>()).FirstOrDefault(c => type.IsInstanceOfType(c));
+                target = First(type);
                 if (target == null)
                 {
                     Report("no " + typeName + " in " + EngineHost.CurrentScene);
@@ -352,7 +347,7 @@ public class Commands
         List<string> stages = new List<string>();
         foreach (GameObject go in EngineHost.Objects)
         {
-            if (go == null || !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
             {
                 continue;
             }
@@ -405,7 +400,7 @@ public class Commands
         }
         foreach (GameObject go in EngineHost.Objects)
         {
-            StageBlockInfomation info = go != null ? go.GetComponent<StageBlockInfomation>() : null;
+            StageBlockInfomation info = go.GetComponent<StageBlockInfomation>();
             if (info == null)
             {
                 continue;

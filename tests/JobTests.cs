@@ -116,8 +116,7 @@ public class JobTests
         Assert.Equal(PlaySceneDataBase.ConstValue.GOAL_BLOCK_COLOR, Play.Colour("Block_5_1_2"));
         Assert.Equal(PlaySceneDataBase.ConstValue.WALL_BLOCK_COLOR, Play.Colour("Block_1_0_2"));
         Assert.Equal(PlaySceneDataBase.ConstValue.STANDARD_BLOCK_COLOR, Play.Colour("Block_0_0_2"));
-        var play = new Play(Round);
-        play.Do("load Stage1", "wait 0.1", "click StopButton", "wait 3.8");
+        Stage(Round, "click StopButton", "wait 3.8");
         Play.Near(new Vector3(1f, 1f, 2f), Play.Cube, 0.3f);
         Play.Near(Vector3.right, GameObject.Find("Character").transform.forward);
         Assert.Equal(PlaySceneDataBase.ConstValue.ALREADY_BLOCK_COLOR, Play.Colour("Block_0_0_2"));

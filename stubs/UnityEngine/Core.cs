@@ -329,6 +329,13 @@ namespace UnityEngine
         public static IReadOnlyList<GameObject> Objects { get { return Runtime.Objects; } }
         public static IReadOnlyDictionary<string, int> PlayerPrefsValues { get { return PlayerPrefs.Values; } }
 
+        // A script's exception is printed and counted, and the run goes on, as in Unity.
+        public static void ReportException(Exception e)
+        {
+            Errors++;
+            Out.WriteLine("[exception] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+        }
+
         public static void RegisterScene(string name, Action build) { Runtime.Scenes[name] = build; }
         public static void LoadScene(string name)
         {
@@ -399,15 +406,9 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Error(e.InnerException);
+                EngineHost.ReportException(e.InnerException);
                 return null;
             }
-        }
-
-        static void Error(Exception e)
-        {
-            EngineHost.Errors++;
-            EngineHost.Out.WriteLine("[exception] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
         }
 
         internal static void Send(GameObject go, string message, object arg)
@@ -446,10 +447,7 @@ namespace UnityEngine
 
         internal static GameObject Clone(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            bool loading = Loading;
-            Loading = true;
             var clone = new GameObject(source.name) { tag = source.tag, layer = source.layer, _activeSelf = source._activeSelf };
-            Loading = loading;
             map[source] = clone;
             map[source.transform] = clone.transform;
             clone.transform.SetParent(parent);
@@ -577,7 +575,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Error(e);
+                EngineHost.ReportException(e);
                 more = false;
             }
             if (!more)
