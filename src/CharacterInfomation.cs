@@ -358,7 +358,7 @@ public class CharacterInfomation : MonoBehaviour {
                             if (flg)
                             {
                                 _meshObject.transform.position += new Vector3(0, value / 4f / (_moveSpeed * 60f), 0);
-                                if (_meshObject.transform.eulerAngles.x >= 45f)
+                                if (_meshObject.transform.localEulerAngles.x >= 45f)
                                 {
                                     flg = !flg;
                                 }
@@ -401,7 +401,7 @@ public class CharacterInfomation : MonoBehaviour {
                             if (flg)
                             {
                                 _meshObject.transform.position += new Vector3(0, value / 4f / (_moveSpeed * 60f), 0);
-                                if (_meshObject.transform.eulerAngles.x >= 45f)
+                                if (_meshObject.transform.localEulerAngles.x >= 45f)
                                 {
                                     flg = !flg;
                                 }
@@ -442,7 +442,7 @@ public class CharacterInfomation : MonoBehaviour {
                             if (flg)
                             {
                                 _meshObject.transform.position += new Vector3(0, value / 4f / (_moveSpeed * 60f), 0);
-                                if (_meshObject.transform.eulerAngles.x >= 45f)
+                                if (_meshObject.transform.localEulerAngles.x >= 45f)
                                 {
                                     flg = !flg;
                                 }
@@ -483,7 +483,7 @@ public class CharacterInfomation : MonoBehaviour {
                             if (flg)
                             {
                                 _meshObject.transform.position += new Vector3(0, value / 4f / (_moveSpeed * 60f), 0);
-                                if (_meshObject.transform.eulerAngles.x >= 45f)
+                                if (_meshObject.transform.localEulerAngles.x >= 45f)
                                 {
                                     flg = !flg;
                                 }

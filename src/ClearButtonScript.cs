@@ -52,9 +52,12 @@ public class ClearButtonScript : MonoBehaviour {
     public void nextStageButtonPush()
     {
         _fadepanel.GetComponent<FadeScript>()._fadePanel.SetActive(true);
-        // Scene names must follow "Stage"+number; the counter goes up even if the fade ignores the
+        // Scene names must follow "Stage"+number; the counter goes up only when the fade takes the
         // call.
-        StageSelect._StageNum += 1;
+        if (_fadepanel.GetComponent<FadeScript>()._replaceSceneFlag)
+        {
+            StageSelect._StageNum += 1;
+        }
         _fadepanel.GetComponent<FadeScript>().fadeOutReplacescene("Stage" + StageSelect._StageNum);
     }
 

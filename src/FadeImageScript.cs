@@ -39,9 +39,11 @@ public class FadeImageScript : MonoBehaviour {
         {
             if (_fadeInFlag)
             {
-                // Called on every frame until StartFadeOut resets _time, so several invokes may
-                // queue.
-                Invoke("StartFadeOut", 1f);
+                // Queued once; StartFadeOut resets _time a second later.
+                if (!IsInvoking("StartFadeOut"))
+                {
+                    Invoke("StartFadeOut", 1f);
+                }
             }
             else
             {

@@ -10,7 +10,7 @@ public class FadeScript : MonoBehaviour
     public bool _fadeStartFlag;
     public bool _fadeInFlag;
     private float _time;
-    private bool _replaceSceneFlag;
+    public bool _replaceSceneFlag;
     private string _stageName;
     public GameObject _fadePanel;
 
@@ -81,10 +81,9 @@ public class FadeScript : MonoBehaviour
     /// </summary>
     public void startFlash()
     {
-        // Period of 120 frame-times over _fadeSpeed, based on this frame's deltaTime, so it varies
-        // with frame rate.
-        InvokeRepeating("StartFadeIn", 0f, 120 * (Time.deltaTime/ _fadeSpeed));
-        InvokeRepeating("StartFadeOut", 60 * (Time.deltaTime/ _fadeSpeed), 120 * (Time.deltaTime/ _fadeSpeed));
+        // A fade in and a fade out, each 1/_fadeSpeed seconds long, whatever the frame rate.
+        InvokeRepeating("StartFadeIn", 0f, 2f / _fadeSpeed);
+        InvokeRepeating("StartFadeOut", 1f / _fadeSpeed, 2f / _fadeSpeed);
     }
 
     /// <summary>
@@ -107,9 +106,8 @@ public class FadeScript : MonoBehaviour
             panelActiveTrue();
             _stageName = stageName;
             StartFadeOut();
-            // The delay is 60 times the current frame time, about one second at 60 fps, not tied
-            // to _fadeSpeed.
-            Invoke("ReplaceScene", 60 * Time.deltaTime);
+            // The scene loads when the fade-out completes, 1/_fadeSpeed seconds from now.
+            Invoke("ReplaceScene", 1f / _fadeSpeed);
             _replaceSceneFlag = false;
         }
     }

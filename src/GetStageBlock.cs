@@ -22,10 +22,13 @@ public class GetStageBlock : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears on any exit, even of an unrelated collider, while still inside another block.
+    /// Clears only when the kept block itself is left.
     /// </summary>
     void OnTriggerExit(Collider target)
     {
-        _contactStageBlock = null;
+        if (target.gameObject == _contactStageBlock)
+        {
+            _contactStageBlock = null;
+        }
     }
 }

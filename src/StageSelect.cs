@@ -33,15 +33,18 @@ public class StageSelect : MonoBehaviour
 
     public void StageButtonPush(int i)
     {
-        _StageNum = i;
         // A button showing the lock sprite does nothing, so locked stages cannot start. _StageNum
-        // is updated even then.
-        if (_stageButton[_StageNum].GetComponent<Image>().sprite != GetComponent<selectCubeImage>()._cubeImage[(int)CubeImage._LockCube])
+        // changes only when the fade takes the scene change.
+        if (_stageButton[i].GetComponent<Image>().sprite != GetComponent<selectCubeImage>()._cubeImage[(int)CubeImage._LockCube])
         {
             // Errors while fading or loading are only logged.
             try
             {
                 _fadePanel.GetComponent<FadeScript>()._fadePanel.SetActive(true);
+                if (_fadePanel.GetComponent<FadeScript>()._replaceSceneFlag)
+                {
+                    _StageNum = i;
+                }
                 _fadePanel.GetComponent<FadeScript>().fadeOutReplacescene("Stage" + i);
             }
             catch

@@ -30,8 +30,8 @@ public class Tutorealscript : MonoBehaviour
         _currentPos.x = Mathf.MoveTowards(_currentPos.x, _targetPos.x, _moveSpeed * Time.deltaTime);
         _currentPos.y = Mathf.MoveTowards(_currentPos.y, _targetPos.y, _moveSpeed * Time.deltaTime);
         // When it reaches the button on both axes, it jumps back to the start point and the loop
-        // repeats. Z never changes.
-        if (_currentPos == _targetPos)
+        // repeats. Z never changes, so it is not compared.
+        if (_currentPos.x == _targetPos.x && _currentPos.y == _targetPos.y)
         {
             _currentPos = _startPos;
         }

@@ -90,10 +90,12 @@ public class JobTests
     {
         var play = new Play("load StageChooseScene", "wait 1.1", "click StageButton6", "wait 1.5");
         Assert.Equal("StageChooseScene", EngineHost.CurrentScene);
-        play.Do("click StageButton3", "wait 0.5");
+        // A second button during the fade-out is ignored and leaves the stage number alone.
+        play.Do("click StageButton3", "click StageButton2", "wait 0.5");
         Assert.InRange(Play.Get<Image>("FadePanel").color.a, 0.3f, 0.7f);
         play.Do("wait 1");
         Assert.Equal("Stage3", EngineHost.CurrentScene);
+        Assert.Equal(3, StageSelect._StageNum);
     }
 
     [Fact]
@@ -186,8 +188,9 @@ public class JobTests
         play.Do("wait 4.5");
         Assert.Null(GameObject.Find("ClearImage"));
         Assert.Equal(1f, Play.Get<Image>("NextButton").color.a);
-        play.Do("click NextButton", "wait 1.5");
+        play.Do("click NextButton", "click NextButton", "wait 1.5");
         Assert.Equal("Stage2", EngineHost.CurrentScene);
+        Assert.Equal(2, StageSelect._StageNum);
         Stage(Row, "click StopButton", "wait 7", "click HomeButton", "wait 1.5");
         Assert.Equal("StageChooseScene", EngineHost.CurrentScene);
     }

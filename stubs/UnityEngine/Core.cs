@@ -167,6 +167,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, 0f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
+        public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
         public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
         public static void print(object message) { Debug.Log(message); }
     }
@@ -555,6 +556,11 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
         {
             _invokes.Add((target, method, Time._time + delay, repeat));
+        }
+
+        internal static bool IsInvoking(MonoBehaviour target, string method)
+        {
+            return _invokes.Any(i => i.target == target && i.method == method);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
