@@ -249,17 +249,9 @@ public class Commands
                     return;
                 }
             }
-            object result;
             HashSet<GameObject> before = new HashSet<GameObject>(EngineHost.Objects);
-            try
-            {
-                result = m.Invoke(target, values);
-            }
-            catch (TargetInvocationException e)
-            {
-                ScriptError(e);
-                return;
-            }
+            // A script's exception goes on to Execute, which reports it.
+            object result = m.Invoke(target, values);
             if (m.ReturnType != typeof(void))
             {
                 _out.WriteLine("=> " + Format(result));

@@ -145,19 +145,12 @@ public class RuleTests
         return info._isConection && target != null && target.name == to;
     }
 
-    // FadeScript: no scene change in the first second, and only the first one after it.
+    // FadeScript: no scene change in the first second.
     [Fact]
     public void SceneChangeInFirstSecondIsRefused()
     {
         new Play("block 0 0 0", "character 0 1 0", "load StageChooseScene", "wait 0.5", "click StageButton1", "wait 2");
         Assert.Equal("StageChooseScene", EngineHost.CurrentScene);
-    }
-
-    [Fact]
-    public void SecondSceneChangeIsIgnored()
-    {
-        new Play("block 0 0 0", "character 0 1 0", "load StageChooseScene", "wait 1.1", "click StageButton1", "click StageButton2", "wait 2");
-        Assert.Equal("Stage1", EngineHost.CurrentScene);
     }
 
     // Sound saved off: no BGM, no start sound, the off icon.

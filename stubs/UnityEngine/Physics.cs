@@ -56,20 +56,20 @@ namespace UnityEngine
         static List<(Collider, Collider)> touching = new List<(Collider, Collider)>();
         static HashSet<(Collider, Collider)> touchingSet = new HashSet<(Collider, Collider)>(new PairComparer());
 
-        static bool Live(Collider c) => c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
+        static bool Live(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy;
 
         static List<Collider> Gather()
         {
             var list = new List<Collider>();
             foreach (GameObject go in Runtime.Objects)
             {
-                if (go == null || !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
-                    if (c != null && c.enabled)
+                    if (c.enabled)
                     {
                         list.Add(c);
                     }
