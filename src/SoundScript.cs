@@ -4,8 +4,8 @@ using UnityEngine.UI;
 public class SoundScript : MonoBehaviour {
 
     private AudioSource _startSceneBGM;
-    private AudioSource _stagetChooseSceneBGM;
-    private AudioSource _playSceneSceneBGM;
+    private AudioSource _stageChooseSceneBGM;
+    private AudioSource _playSceneBGM;
 
     /// <summary>
     /// Chooses which BGM source SoundONOFF plays or stops.
@@ -28,8 +28,8 @@ public class SoundScript : MonoBehaviour {
         // Depends on the AudioSource order: start, stage choose, play scene BGM.
         AudioSource[] BGMs= this.GetComponents<AudioSource>();
         _startSceneBGM = BGMs[0];
-        _stagetChooseSceneBGM = BGMs[1];
-        _playSceneSceneBGM = BGMs[2];
+        _stageChooseSceneBGM = BGMs[1];
+        _playSceneBGM = BGMs[2];
 
         //ボリューム情報をロード
         LoadSoundInfo();
@@ -94,10 +94,10 @@ public class SoundScript : MonoBehaviour {
                     PlaySound(_startSceneBGM);
                     break;
                 case 1:
-                    PlaySound(_stagetChooseSceneBGM);
+                    PlaySound(_stageChooseSceneBGM);
                     break;
                 case 2:
-                    PlaySound(_playSceneSceneBGM);
+                    PlaySound(_playSceneBGM);
                     break;
             }
 
@@ -109,10 +109,10 @@ public class SoundScript : MonoBehaviour {
                     StopSound(_startSceneBGM);
                     break;
                 case 1:
-                    StopSound(_stagetChooseSceneBGM);
+                    StopSound(_stageChooseSceneBGM);
                     break;
                 case 2:
-                    StopSound(_playSceneSceneBGM);
+                    StopSound(_playSceneBGM);
                     break;
             }
         }

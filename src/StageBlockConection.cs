@@ -12,14 +12,14 @@ public class StageBlockConection:MonoBehaviour{
     /// </summary>
     const float ALLOWABLE_ERROR = 40.0f;    //この座標誤差が大きくなると生成がおかしくなります
     public GameObject[] _stageBlocks;
-    private const float a = 0.2f;   //コードが見やすくなるように設定した変数
+    private const float EMISSION_LEVEL = 0.2f;   //コードが見やすくなるように設定した変数
 
     private Vector3 debugStart;
     private Vector3 debugDir;
     /// <summary>
     /// Every component is 0.2, a dim grey used as the highlight emission.
     /// </summary>
-    private Color emissionColor = new Color(a,a,a);
+    private Color emissionColor = new Color(EMISSION_LEVEL, EMISSION_LEVEL, EMISSION_LEVEL);
     
     //2次元ベクトルの比較
     private bool VectorComparator(Vector3 vec1, Vector3 vec2, float allowable){
@@ -513,11 +513,11 @@ public class StageBlockConection:MonoBehaviour{
     /// </summary>
     public void ReSet(){
         for(int i = 0; i < _stageBlocks.Length; i++){
-            StageBlockInfomation castCache = _stageBlocks[i].GetComponent<StageBlockInfomation>();
-            castCache._conectionBlockInfomation.target = null;
-            castCache._conectionBlockInfomation.moveType = ' ';
-            castCache._isConection = false;
-            castCache.UpdateEmmissionColor(Color.black);
+            StageBlockInfomation blockInfo = _stageBlocks[i].GetComponent<StageBlockInfomation>();
+            blockInfo._conectionBlockInfomation.target = null;
+            blockInfo._conectionBlockInfomation.moveType = ' ';
+            blockInfo._isConection = false;
+            blockInfo.UpdateEmmissionColor(Color.black);
         }
     }
     private void Update(){

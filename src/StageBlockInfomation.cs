@@ -100,7 +100,7 @@ public class StageBlockInfomation : MonoBehaviour
     /// Filled in Awake with every Rigidbody in the block and its children, so IsSleeping covers
     /// them all.
     /// </summary>
-    private Rigidbody[] rigdbodies;
+    private Rigidbody[] rigidbodies;
 
     public BlockVertex _blockVertex;
     public BlockNearChecker _blockNearChecker;
@@ -274,7 +274,7 @@ public class StageBlockInfomation : MonoBehaviour
         get
         {
             bool sleepState = true;
-            foreach (Rigidbody rigid in rigdbodies)
+            foreach (Rigidbody rigid in rigidbodies)
             {
                 sleepState = sleepState && rigid.IsSleeping();
             }
@@ -293,7 +293,7 @@ public class StageBlockInfomation : MonoBehaviour
             transform.tag = "IsWall";
         }
 
-        rigdbodies = GetComponentsInChildren<Rigidbody>();
+        rigidbodies = GetComponentsInChildren<Rigidbody>();
         GetMyChecker();
     }
 

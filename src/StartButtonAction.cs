@@ -8,9 +8,9 @@ public class StartButtonAction : MonoBehaviour
     {
         GetComponent<FadeScript>().startFlash();
         // Waits 3 seconds so the flash plays before the panel is shown.
-        Invoke("pnaelActive", 3);
+        Invoke("panelActive", 3);
     }
-    void pnaelActive()
+    void panelActive()
     {
         GetComponent<FadeScript>().panelActiveTrue();
     }
