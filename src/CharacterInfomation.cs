@@ -266,7 +266,6 @@ public class CharacterInfomation : MonoBehaviour {
             if (charaInfo_y_GetBlockInfo._isSurfaceBlock && _isConectReset)
             {
                 Vector3 rotateAngle = charaInfo_y_GetBlockInfo._changeSurface;
-                Vector3 moveEndPos = _characterAreaInformation.y.transform.position;
 
                 // Parenting to the block carries the character along while the stage rotates.
                 transform.SetParent(charaInfo_y._contactStageBlock.transform);
@@ -321,7 +320,7 @@ public class CharacterInfomation : MonoBehaviour {
 
             // The custom shader is shown only while the connector check below runs; the standard
             // shader comes back after it.
-            _meshObject.gameObject.GetComponent<Renderer>().material.shader = _custom;
+            _meshObject.GetComponent<Renderer>().material.shader = _custom;
 
             if (charaInfo_y_GetBlockInfo._isConection && _isConectReset)
             {
@@ -337,7 +336,7 @@ public class CharacterInfomation : MonoBehaviour {
                         moveEndPos = charaInfo_y_targetInfo._blockNearChecker.Y.transform.position;
 
                         //move ready
-                        base.transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.XY.transform.position, base.transform.up);
+                        transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.XY.transform.position, transform.up);
                         flg = true;
                         // Root 2 over 4 is the rise of a unit cube's centre as it rolls up onto
                         // its edge at 45 degrees; the mesh rises until 45 degrees, then sinks.
@@ -352,7 +351,7 @@ public class CharacterInfomation : MonoBehaviour {
                             }
 
                             //3d move 
-                            base.transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
+                            transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
                             _meshObject.transform.Rotate((90f / (_moveSpeed * 60f)), 0, 0);
 
                             if (flg)
@@ -373,7 +372,7 @@ public class CharacterInfomation : MonoBehaviour {
 
                         // Ends at the snapped target position so stepping errors don't build up;
                         // the mesh is reset to the root pose.
-                        base.transform.position = moveEndPos;
+                        transform.position = moveEndPos;
                         _meshObject.transform.eulerAngles = transform.eulerAngles;
                         _meshObject.transform.position = transform.position;
                         
@@ -383,7 +382,7 @@ public class CharacterInfomation : MonoBehaviour {
                     case 'Z':
                         moveEndPos = charaInfo_y_targetInfo._blockNearChecker.Y.transform.position;
                         
-                        base.transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.YZ.transform.position, base.transform.up);
+                        transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.YZ.transform.position, transform.up);
                         flg = true;
                         value = Mathf.Sqrt(2f);
 
@@ -395,7 +394,7 @@ public class CharacterInfomation : MonoBehaviour {
                             }
 
                             //3d move 
-                            base.transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
+                            transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
                             _meshObject.transform.Rotate((90f / (_moveSpeed * 60f)), 0, 0);
                             
                             if (flg)
@@ -414,7 +413,7 @@ public class CharacterInfomation : MonoBehaviour {
                             yield return null;
                         }
 
-                        base.transform.position = moveEndPos;
+                        transform.position = moveEndPos;
                         _meshObject.transform.eulerAngles = transform.eulerAngles;
                         _meshObject.transform.position = transform.position;
 
@@ -424,7 +423,7 @@ public class CharacterInfomation : MonoBehaviour {
                     case 'x':
                         moveEndPos = charaInfo_y_targetInfo._blockNearChecker.Y.transform.position;
                         
-                        base.transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.xY.transform.position, base.transform.up);
+                        transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.xY.transform.position, transform.up);
                         flg = true;
                         value = Mathf.Sqrt(2f);
 
@@ -436,7 +435,7 @@ public class CharacterInfomation : MonoBehaviour {
                             }
 
                             //3d move 
-                            base.transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
+                            transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
                             _meshObject.transform.Rotate((90f / (_moveSpeed * 60f)), 0, 0);
 
                             if (flg)
@@ -455,7 +454,7 @@ public class CharacterInfomation : MonoBehaviour {
                             yield return null;
                         }
 
-                        base.transform.position = moveEndPos;
+                        transform.position = moveEndPos;
                         _meshObject.transform.eulerAngles = transform.eulerAngles;
                         _meshObject.transform.position = transform.position;
 
@@ -465,7 +464,7 @@ public class CharacterInfomation : MonoBehaviour {
                     case 'z':
                         moveEndPos = charaInfo_y_targetInfo._blockNearChecker.Y.transform.position;
                         
-                        base.transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.Yz.transform.position, base.transform.up);
+                        transform.LookAt(charaInfo_y_GetBlockInfo._blockNearChecker.Yz.transform.position, transform.up);
                         flg = true;
                         value = Mathf.Sqrt(2f);
 
@@ -477,7 +476,7 @@ public class CharacterInfomation : MonoBehaviour {
                             }
 
                             //3d move 
-                            base.transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
+                            transform.Translate(0, 0, 1f / (_moveSpeed * 60f));
                             _meshObject.transform.Rotate((90f / (_moveSpeed * 60f)), 0, 0);
 
                             if (flg)
@@ -496,7 +495,7 @@ public class CharacterInfomation : MonoBehaviour {
                             yield return null;
                         }
 
-                        base.transform.position = moveEndPos;
+                        transform.position = moveEndPos;
                         _meshObject.transform.eulerAngles = transform.eulerAngles;
                         _meshObject.transform.position = transform.position;
 
@@ -505,7 +504,7 @@ public class CharacterInfomation : MonoBehaviour {
                 }
             }
 
-            _meshObject.gameObject.GetComponent<Renderer>().material.shader = _standard;
+            _meshObject.GetComponent<Renderer>().material.shader = _standard;
         }
 
         switch (GetMoveDirection())
@@ -526,14 +525,14 @@ public class CharacterInfomation : MonoBehaviour {
                     }
 
                     //3d move 
-                    base.transform.Translate(0, 0, 1 / (_moveSpeed * 60));
+                    transform.Translate(0, 0, 1 / (_moveSpeed * 60));
                     _meshObject.transform.Rotate((90 / (_moveSpeed * 60)), 0, 0);
 
                     if (flg)
                     {
                         // Unlike connector moves, this lifts the root transform rather than the
                         // mesh, and tests the local angle.
-                        base.transform.Translate(0, value / 4 / (_moveSpeed * 60), 0);
+                        transform.Translate(0, value / 4 / (_moveSpeed * 60), 0);
                         if (_meshObject.transform.localEulerAngles.x >= 45f)
                         {
                             flg = !flg;
@@ -541,7 +540,7 @@ public class CharacterInfomation : MonoBehaviour {
                     }
                     else
                     {
-                        base.transform.Translate(0, -(value / 4) / (_moveSpeed * 60), 0);
+                        transform.Translate(0, -(value / 4) / (_moveSpeed * 60), 0);
                     }
                     
                     yield return null;
@@ -549,7 +548,7 @@ public class CharacterInfomation : MonoBehaviour {
 
                 // The end position comes from the Z checker taken before the move, one block
                 // ahead.
-                base.transform.position = moveEndPos;
+                transform.position = moveEndPos;
                 _meshObject.transform.eulerAngles = transform.eulerAngles;
                 _meshObject.transform.position = transform.position;
 

@@ -26,9 +26,7 @@ public class ClearButtonScript : MonoBehaviour {
         _time += Time.deltaTime * _fadeSpeed;
         if (_fadeInFlag)
         {
-            Color color = GetComponent<UnityEngine.UI.Image>().color;
-            color = new Color(1.0f, 1.0f, 1.0f, Mathf.Lerp(0.0f, 1.0f, _time));
-            GetComponent<UnityEngine.UI.Image>().color = color;
+            GetComponent<UnityEngine.UI.Image>().color = new Color(1.0f, 1.0f, 1.0f, Mathf.Lerp(0.0f, 1.0f, _time));
         }
 
         if(_time >= 1.0f)

@@ -38,15 +38,11 @@ public class FadeScript : MonoBehaviour
             _time += Time.deltaTime * _fadeSpeed;
             if (_fadeInFlag)
             {
-                Color color = GetComponent<UnityEngine.UI.Image>().color;
-                color = new Color(0.0f, 0.0f, 0.0f, Mathf.Lerp(1.0f, 0.0f, _time));
-                GetComponent<UnityEngine.UI.Image>().color = color;
+                GetComponent<UnityEngine.UI.Image>().color = new Color(0.0f, 0.0f, 0.0f, Mathf.Lerp(1.0f, 0.0f, _time));
             }
             else
             {
-                Color color = GetComponent<UnityEngine.UI.Image>().color;
-                color = new Color(0.0f, 0.0f, 0.0f, Mathf.Lerp(0.0f, 1.0f, _time));
-                GetComponent<UnityEngine.UI.Image>().color = color;
+                GetComponent<UnityEngine.UI.Image>().color = new Color(0.0f, 0.0f, 0.0f, Mathf.Lerp(0.0f, 1.0f, _time));
             }
         }
 

@@ -131,18 +131,18 @@ public class StageBlockInfomation : MonoBehaviour
     /// </summary>
     private void GetMyChecker()
     {
-        _blockVertex.XYZ = transform.gameObject.transform.FindChild("BlockVertex_XYZ").gameObject;
-        _blockVertex.XYz = transform.gameObject.transform.FindChild("BlockVertex_XYz").gameObject;
-        _blockVertex.XyZ = transform.gameObject.transform.FindChild("BlockVertex_XyZ").gameObject;
-        _blockVertex.Xyz = transform.gameObject.transform.FindChild("BlockVertex_Xyz").gameObject;
-        _blockVertex.xYZ = transform.gameObject.transform.FindChild("BlockVertex_xYZ").gameObject;
-        _blockVertex.xYz = transform.gameObject.transform.FindChild("BlockVertex_xYz").gameObject;
-        _blockVertex.xyZ = transform.gameObject.transform.FindChild("BlockVertex_xyZ").gameObject;
-        _blockVertex.xyz = transform.gameObject.transform.FindChild("BlockVertex_xyz").gameObject;
+        _blockVertex.XYZ = transform.FindChild("BlockVertex_XYZ").gameObject;
+        _blockVertex.XYz = transform.FindChild("BlockVertex_XYz").gameObject;
+        _blockVertex.XyZ = transform.FindChild("BlockVertex_XyZ").gameObject;
+        _blockVertex.Xyz = transform.FindChild("BlockVertex_Xyz").gameObject;
+        _blockVertex.xYZ = transform.FindChild("BlockVertex_xYZ").gameObject;
+        _blockVertex.xYz = transform.FindChild("BlockVertex_xYz").gameObject;
+        _blockVertex.xyZ = transform.FindChild("BlockVertex_xyZ").gameObject;
+        _blockVertex.xyz = transform.FindChild("BlockVertex_xyz").gameObject;
 
-        _blockNearChecker.XYZ = transform.gameObject.transform.FindChild("BlockNearChecker_XYZ").gameObject;
-        _blockNearChecker.YZ = transform.gameObject.transform.FindChild("BlockNearChecker_YZ").gameObject;
-        _blockNearChecker.xYZ = transform.gameObject.transform.FindChild("BlockNearChecker_xYZ").gameObject;
+        _blockNearChecker.XYZ = transform.FindChild("BlockNearChecker_XYZ").gameObject;
+        _blockNearChecker.YZ = transform.FindChild("BlockNearChecker_YZ").gameObject;
+        _blockNearChecker.xYZ = transform.FindChild("BlockNearChecker_xYZ").gameObject;
         // Each checker needs both a Collider and a Rigidbody, or this throws.
         _blockNearChecker.XYZ.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.YZ.GetComponent<Collider>().isTrigger = true;
@@ -151,79 +151,79 @@ public class StageBlockInfomation : MonoBehaviour
         
         _blockNearChecker.YZ.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xYZ.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.XY = transform.gameObject.transform.FindChild("BlockNearChecker_XY").gameObject;
-        _blockNearChecker.Y = transform.gameObject.transform.FindChild("BlockNearChecker_Y").gameObject;
+        _blockNearChecker.XY = transform.FindChild("BlockNearChecker_XY").gameObject;
+        _blockNearChecker.Y = transform.FindChild("BlockNearChecker_Y").gameObject;
         
-        _blockNearChecker.xY = transform.gameObject.transform.FindChild("BlockNearChecker_xY").gameObject;
+        _blockNearChecker.xY = transform.FindChild("BlockNearChecker_xY").gameObject;
         _blockNearChecker.XY.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.Y.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xY.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.XY.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.Y.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xY.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.XYz = transform.gameObject.transform.FindChild("BlockNearChecker_XYz").gameObject;
-        _blockNearChecker.Yz = transform.gameObject.transform.FindChild("BlockNearChecker_Yz").gameObject;
+        _blockNearChecker.XYz = transform.FindChild("BlockNearChecker_XYz").gameObject;
+        _blockNearChecker.Yz = transform.FindChild("BlockNearChecker_Yz").gameObject;
         
-        _blockNearChecker.xYz = transform.gameObject.transform.FindChild("BlockNearChecker_xYz").gameObject;
+        _blockNearChecker.xYz = transform.FindChild("BlockNearChecker_xYz").gameObject;
         _blockNearChecker.XYz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.Yz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xYz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.XYz.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.Yz.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xYz.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.XZ = transform.gameObject.transform.FindChild("BlockNearChecker_XZ").gameObject;
-        _blockNearChecker.Z = transform.gameObject.transform.FindChild("BlockNearChecker_Z").gameObject;
+        _blockNearChecker.XZ = transform.FindChild("BlockNearChecker_XZ").gameObject;
+        _blockNearChecker.Z = transform.FindChild("BlockNearChecker_Z").gameObject;
         
-        _blockNearChecker.xZ = transform.gameObject.transform.FindChild("BlockNearChecker_xZ").gameObject;
+        _blockNearChecker.xZ = transform.FindChild("BlockNearChecker_xZ").gameObject;
         _blockNearChecker.XZ.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.Z.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xZ.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.XZ.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.Z.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xZ.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.X = transform.gameObject.transform.FindChild("BlockNearChecker_X").gameObject;
+        _blockNearChecker.X = transform.FindChild("BlockNearChecker_X").gameObject;
         
-        _blockNearChecker.x = transform.gameObject.transform.FindChild("BlockNearChecker_x").gameObject;
+        _blockNearChecker.x = transform.FindChild("BlockNearChecker_x").gameObject;
         _blockNearChecker.X.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.x.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.X.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.x.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.Xz = transform.gameObject.transform.FindChild("BlockNearChecker_Xz").gameObject;
+        _blockNearChecker.Xz = transform.FindChild("BlockNearChecker_Xz").gameObject;
         
-        _blockNearChecker.z = transform.gameObject.transform.FindChild("BlockNearChecker_z").gameObject;
+        _blockNearChecker.z = transform.FindChild("BlockNearChecker_z").gameObject;
         
-        _blockNearChecker.xz = transform.gameObject.transform.FindChild("BlockNearChecker_xz").gameObject;
+        _blockNearChecker.xz = transform.FindChild("BlockNearChecker_xz").gameObject;
         _blockNearChecker.Xz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.z.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.Xz.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.z.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xz.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.XyZ = transform.gameObject.transform.FindChild("BlockNearChecker_XyZ").gameObject;
-        _blockNearChecker.yZ = transform.gameObject.transform.FindChild("BlockNearChecker_yZ").gameObject;
+        _blockNearChecker.XyZ = transform.FindChild("BlockNearChecker_XyZ").gameObject;
+        _blockNearChecker.yZ = transform.FindChild("BlockNearChecker_yZ").gameObject;
         
-        _blockNearChecker.xyZ = transform.gameObject.transform.FindChild("BlockNearChecker_xyZ").gameObject;
+        _blockNearChecker.xyZ = transform.FindChild("BlockNearChecker_xyZ").gameObject;
         _blockNearChecker.XyZ.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.yZ.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xyZ.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.XyZ.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.yZ.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xyZ.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.Xy = transform.gameObject.transform.FindChild("BlockNearChecker_Xy").gameObject;
+        _blockNearChecker.Xy = transform.FindChild("BlockNearChecker_Xy").gameObject;
         
-        _blockNearChecker.y = transform.gameObject.transform.FindChild("BlockNearChecker_y").gameObject;
+        _blockNearChecker.y = transform.FindChild("BlockNearChecker_y").gameObject;
         
-        _blockNearChecker.xy = transform.gameObject.transform.FindChild("BlockNearChecker_xy").gameObject;
+        _blockNearChecker.xy = transform.FindChild("BlockNearChecker_xy").gameObject;
         _blockNearChecker.Xy.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.y.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xy.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.Xy.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.y.GetComponent<Rigidbody>().isKinematic = true;
         _blockNearChecker.xy.GetComponent<Rigidbody>().isKinematic = true;
-        _blockNearChecker.Xyz = transform.gameObject.transform.FindChild("BlockNearChecker_Xyz").gameObject;
-        _blockNearChecker.yz = transform.gameObject.transform.FindChild("BlockNearChecker_yz").gameObject;
+        _blockNearChecker.Xyz = transform.FindChild("BlockNearChecker_Xyz").gameObject;
+        _blockNearChecker.yz = transform.FindChild("BlockNearChecker_yz").gameObject;
         
-        _blockNearChecker.xyz = transform.gameObject.transform.FindChild("BlockNearChecker_xyz").gameObject;
+        _blockNearChecker.xyz = transform.FindChild("BlockNearChecker_xyz").gameObject;
         _blockNearChecker.Xyz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.yz.GetComponent<Collider>().isTrigger = true;
         _blockNearChecker.xyz.GetComponent<Collider>().isTrigger = true;
@@ -321,7 +321,7 @@ public class StageBlockInfomation : MonoBehaviour
         // The spawned surface object is not kept in any field.
         if (_isSurfaceBlock)
         {
-            GameObject surfaceObj = Instantiate(_surfacePrefab, transform.position, transform.rotation) as GameObject;
+            Instantiate(_surfacePrefab, transform.position, transform.rotation);
         }
         if (!_isCheckCollider)
         {

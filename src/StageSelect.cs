@@ -11,7 +11,7 @@ public class StageSelect : MonoBehaviour
         StageButtonTextChange();
         // With _StageNum from 0 to 35, the scrollbar goes from 0 to 1; for example stage 7 gives
         // 0.2. The value is static, so the last chosen stage is remembered when the scene reloads.
-        _scrollVar.value = (float)_StageNum / 35.0f;
+        _scrollVar.value = _StageNum / 35.0f;
         GetComponent<LoadScript>().GetMemory();
     }
 
