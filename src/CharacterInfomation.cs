@@ -229,7 +229,7 @@ public class CharacterInfomation : MonoBehaviour {
         _standard = Shader.Find("Standard");
         _custom = Shader.Find("Custom/Character");
 
-        _nowColorNumber = 9;
+        _nowColorNumber = (int)ColorSet.ColorMaterialNumber.Color_White;
         // The character starts paused; CharacterStop toggles this, so the first toggle starts
         // movement.
         _isCharacterStop = true;

@@ -18,10 +18,10 @@ public class ColorSet : MonoBehaviour {
     }
 
     /// <summary>
-    /// The int Range excludes 9, so Color_White (index 9) is never returned.
+    /// The int Range excludes its upper bound, so Color_White is never returned.
     /// </summary>
     public int RandomColorSet()
     {
-        return Random.Range(0, 9);
+        return Random.Range(0, (int)ColorMaterialNumber.Color_White);
     }
 }

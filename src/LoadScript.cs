@@ -23,10 +23,10 @@ public class LoadScript : MonoBehaviour {
             CheckClear(i, _isClear);
         }
 
-        // Stages from the cleared five-block bound +5 on get texture 2, the lock.
+        // Stages from the cleared five-block bound +5 on get the lock sprite.
         for(int i = _MaxEveryFiveStage+5; i <= _stageSum;i++)
         {
-            GetComponent<selectCubeImage>().ChangeTexture(i, 2);
+            GetComponent<selectCubeImage>().ChangeTexture(i, (int)StageSelect.CubeImage._LockCube);
         }
 
         for(int i = _MaxEveryFiveStage + 1; i <= _MaxEveryFiveStage + 5; i++)
@@ -50,7 +50,7 @@ public class LoadScript : MonoBehaviour {
         switch (clearInfo)
         {
             case 0:
-                GetComponent<selectCubeImage>().ChangeTexture(index, 0);
+                GetComponent<selectCubeImage>().ChangeTexture(index, (int)StageSelect.CubeImage._nonClearCube);
                 break;
             case 1:
                 // Rounds down to a multiple of 5, e.g. 7 gives 5; the last cleared stage in the

@@ -28,7 +28,7 @@ public class SaveLoad : MonoBehaviour
         //カギ画像いれるぜ
         for (int i = _MaxEveryFiveStage + 5; i < _saveMemoryArray.Length; i++)
         {
-            this.GetComponent<selectCubeImage>().ChangeTexture(i, 2);
+            this.GetComponent<selectCubeImage>().ChangeTexture(i, (int)StageSelect.CubeImage._LockCube);
         }
 
         // Within the current group only the last stage (index % 5 == 4) gets texture 1.
@@ -55,7 +55,7 @@ public class SaveLoad : MonoBehaviour
         switch (clearInfo)
         {
             case 0:
-                this.GetComponent<selectCubeImage>().ChangeTexture(index, 0);
+                this.GetComponent<selectCubeImage>().ChangeTexture(index, (int)StageSelect.CubeImage._nonClearCube);
                 break;
             case 1:
                 // Rounds down to the start of its group of five, e.g. 12 gives 10.

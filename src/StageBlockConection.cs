@@ -523,7 +523,7 @@ public class StageBlockConection:MonoBehaviour{
     private void Update(){
         // At drag start all links are cleared. The checkers are switched on first, since ReSet may
         // rely on them.
-        if(Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1)){
+        if(Input.GetMouseButtonDown((int)RenriNia.MouseButtonDown.MBD_LEFT) || Input.GetMouseButtonDown((int)RenriNia.MouseButtonDown.MBD_RIGHT)){
             for(int i = 0; i < _stageBlocks.Length; i++){
                 _stageBlocks[i].GetComponent<StageBlockInfomation>().CheckerActive(true);
             }
@@ -533,7 +533,7 @@ public class StageBlockConection:MonoBehaviour{
             }
         }
         // The checkers are active only for the duration of Set.
-        if(Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1)){
+        if(Input.GetMouseButtonUp((int)RenriNia.MouseButtonDown.MBD_LEFT) || Input.GetMouseButtonUp((int)RenriNia.MouseButtonDown.MBD_RIGHT)){
             for(int i = 0; i < _stageBlocks.Length; i++){
                 _stageBlocks[i].GetComponent<StageBlockInfomation>().CheckerActive(true);
             }

@@ -73,7 +73,7 @@ public class StageBlockInfomation : MonoBehaviour
     /// <summary>
     /// Zero by default; set per block in the inspector.
     /// </summary>
-    public Vector3 _changeSurface = new Vector3(0f, 0f, 0f);//移動するときにかかる
+    public Vector3 _changeSurface = Vector3.zero;//移動するときにかかる
 
     public bool _isWallBlock = false;//壁ブロックかどうか
     public bool _isGoalBlock = false;//ゴールブロックかどうか

@@ -10,8 +10,8 @@ public class UICreate : MonoBehaviour
     public void CreateUI()
     {
         // Both are placed unrotated; each call makes a new canvas and event system.
-        _canvas = Instantiate(_canvasPre, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
-        _eventSystem = Instantiate(_eventSystemPre, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+        _canvas = Instantiate(_canvasPre, Vector3.zero, Quaternion.identity) as GameObject;
+        _eventSystem = Instantiate(_eventSystemPre, Vector3.zero, Quaternion.identity) as GameObject;
     }
 
 }
